@@ -25,6 +25,7 @@ namespace Updater.Tests
             return lbyData;
         }
 
+        /// <summary>The system proxy is this server too; only ProxyEnable decides whether it is used.</summary>
         private int Run(params string[] pArgs)
         {
             return Child.Run("QuavoDor.exe", pArgs, "TMPDIR", m_sTemp, "HOME", m_sHome, "no_proxy", null, "NO_PROXY", null,
