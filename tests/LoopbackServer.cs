@@ -11,7 +11,7 @@ namespace Updater.Tests
     /// <summary>
     /// A plain HTTP/1.1 file server on 127.0.0.1 for the download tests. It answers origin-form
     /// and proxy (absolute-form) requests by the last path segment, honours "Range: bytes=N-",
-    /// and can break off its first response or send slowly.
+    /// and can break off its first response, send slowly or send no length.
     /// </summary>
     sealed class LoopbackServer : IDisposable
     {
@@ -22,6 +22,8 @@ namespace Updater.Tests
         public int BreakFirstResponseAt = -1;
         /// <summary>Sends the body 1 KB at a time, 20 ms apart.</summary>
         public bool Slow;
+        /// <summary>Leaves out Content-Length, so only the closed connection ends the body.</summary>
+        public bool NoLength;
 
         public LoopbackServer()
         {
@@ -80,8 +82,8 @@ namespace Updater.Tests
                         return;
                     }
 
-                    Send(loStream, string.Format("HTTP/1.1 {0}\r\nContent-Type: application/octet-stream\r\nContent-Length: {1}\r\nConnection: close\r\n\r\n",
-                        lnStart > 0 ? "206 Partial Content" : "200 OK", lbyFile.Length - lnStart));
+                    Send(loStream, string.Format("HTTP/1.1 {0}\r\nContent-Type: application/octet-stream\r\n{1}Connection: close\r\n\r\n",
+                        lnStart > 0 ? "206 Partial Content" : "200 OK", NoLength ? "" : "Content-Length: " + (lbyFile.Length - lnStart) + "\r\n"));
                     long lnEnd = lbFirst && BreakFirstResponseAt >= 0 ? BreakFirstResponseAt : lbyFile.Length;
                     for (long i = lnStart; i < lnEnd; i += 1024)
                     {

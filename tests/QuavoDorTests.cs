@@ -69,6 +69,17 @@ namespace Updater.Tests
         }
 
         [Fact]
+        public void AFileOfUnknownLengthIsCompleteWhenTheServerClosesTheConnection()
+        {
+            m_oServer.Files["unsized.bin"] = Bytes(300000);
+            m_oServer.NoLength = true;
+
+            Assert.Equal(0, Run(m_oServer.Url("unsized.bin")));
+            AssertDownloaded("unsized.bin");
+            Assert.Equal(new[] { "/unsized.bin from 0" }, m_oServer.Requests);
+        }
+
+        [Fact]
         public void AFileTheServerDoesNotHaveEndsWithMinusOne()
         {
             Assert.Equal(EXIT_FAILED, Run(m_oServer.Url("missing.bin")));

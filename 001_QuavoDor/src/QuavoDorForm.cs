@@ -169,13 +169,14 @@ namespace QuavoDor
         {
             get
             {
+                RegistryKey loSubkey = null;
                 try
                 {
-                    RegistryKey loSubkey = Registry.CurrentUser.OpenSubKey(REGISTRY_KEY);
+                    loSubkey = Registry.CurrentUser.OpenSubKey(REGISTRY_KEY);
                     if (loSubkey != null)
                     {
                         bool lbProxyScriptRequired = false;
-                        int lProxyEnable = (int)loSubkey.GetValue(PROXY_ENABLE_KEY);
+                        int lProxyEnable = (int)loSubkey.GetValue(PROXY_ENABLE_KEY, 0);
 
                         if (lProxyEnable == 0)
                         {
@@ -183,13 +184,17 @@ namespace QuavoDor
                             string lsProxyScript = loSubkey.GetValue(PROXY_CONFIG_FILE_KEY) as string;
                             lbProxyScriptRequired = !string.IsNullOrEmpty(lsProxyScript);
                         }
-                        loSubkey.Close();
 
                         return lProxyEnable != 0 ? true : lbProxyScriptRequired;
                     }
                 }
                 catch
                 {
+                }
+                finally
+                {
+                    if (loSubkey != null)
+                        loSubkey.Close();
                 }
 
                 return false;
@@ -242,7 +247,7 @@ namespace QuavoDor
 
                     // Add the start on a range, if needed.
                     if (pStartByte != 0)
-                        loHTTPRequest.AddRange((int)pStartByte);
+                        loHTTPRequest.AddRange(pStartByte);
 
                     loRequest.Timeout = pTimeOut;
                     pWebResponse = loRequest.GetResponse();
@@ -334,6 +339,10 @@ namespace QuavoDor
                             }
                         }
                     } while (lnBytesRead != 0);
+
+                    // With no content length, the whole file is what was read until the stream ended
+                    if (loResponse.ContentLength < 0)
+                        pBytesTotal = lnContentLength = lnUpdatedBytesRead;
 
                     // Always update one last time
                     if (pProgressCallback != null)
@@ -591,7 +600,7 @@ namespace QuavoDor
                             labelEstimatedTimeRemaining.Text = string.Format(Properties.Resources.StrEstimatedTimeRemainingHourMinSec,
                                                                               loTimeRemaining.Hours, loTimeRemaining.Minutes, loTimeRemaining.Seconds);
                         }
-                        else
+                        else if (loTimeRemaining >= TimeSpan.Zero)
                         {
                             labelEstimatedTimeRemaining.Text = string.Format(Properties.Resources.StrEstimatedTimeRemainingMinSec,
                                                                              loTimeRemaining.Minutes, loTimeRemaining.Seconds);

@@ -711,6 +711,7 @@ namespace TorneTor
                                 process.WaitForExit();
                             }
                         }
+                        process.Dispose();
 
                         if (pass_uninstall)
                         {
