@@ -196,29 +196,29 @@ namespace TorneTor
                 // check for extreme/reader base
                 bool extreme = false;
                 // Opened read-only, because only Edition is read here.
-                RegistryKey newguts = Registry.LocalMachine.OpenSubKey("Software\\Mirilix Software", false);
-                if (newguts != null)
+                RegistryKey reg_key = Registry.LocalMachine.OpenSubKey("Software\\Mirilix Software", false);
+                if (reg_key != null)
                 {
                     // The cast assumes a DWORD value. A string stored under Edition throws
                     // InvalidCastException, which the outer catch turns into exit code -1. A
                     // missing Edition value reads as 0, so the install is not treated as extreme.
-                    if ((int)newguts.GetValue("Edition", 0) == 98)
+                    if ((int)reg_key.GetValue("Edition", 0) == 98)
                     {
                         extreme = true;
                     }
 
-                    newguts.Close();
+                    reg_key.Close();
                 }
 
                 string version_shport = "Software\\Mirilix Software\\Pushbutton PDF";
                 // Opened writable so Upgrade_Flag2 can be set. Without write access to HKLM this
                 // throws, and the run ends with exit code -1.
-                newguts = Registry.LocalMachine.OpenSubKey(version_shport, true);
-                if (newguts != null)
+                reg_key = Registry.LocalMachine.OpenSubKey(version_shport, true);
+                if (reg_key != null)
                 {
                     // A missing value leaves revu_version null. A non-string value throws on the
                     // cast.
-                    revu_version = (string)newguts.GetValue("Version");
+                    revu_version = (string)reg_key.GetValue("Version");
 
                     if (!string.IsNullOrEmpty(revu_version))
                     {
@@ -228,7 +228,7 @@ namespace TorneTor
                         // written.
                         if (revu_version == X64_INDICATOR)
                         {
-                            revu_version_64 = (string)newguts.GetValue("Version64");
+                            revu_version_64 = (string)reg_key.GetValue("Version64");
                             if (!string.IsNullOrEmpty(revu_version_64))
                             {
                                 // The flag is written only for an installed version of the same
@@ -242,7 +242,7 @@ namespace TorneTor
                                         {
                                             // Written before any uninstall runs, so the flag
                                             // survives even if a later step fails.
-                                            newguts.SetValue("Upgrade_Flag2", "1");
+                                            reg_key.SetValue("Upgrade_Flag2", "1");
                                         }
                                     }
                                 }
@@ -258,14 +258,14 @@ namespace TorneTor
                                 {
                                     if (extreme == false)
                                     {
-                                        newguts.SetValue("Upgrade_Flag2", "1");
+                                        reg_key.SetValue("Upgrade_Flag2", "1");
                                     }
                                 }
                             }
                         }
                     }
                     // This key is reopened at the end only for the verification step.
-                    newguts.Close();
+                    reg_key.Close();
                 }
 
                
@@ -752,23 +752,23 @@ namespace TorneTor
                             string installshield_guid = "InstallShield_" + g;
 
                             // opens x64 but doesn't return in 32 bit world (will evaluate to null)
-                            RegistryKey newguts_64 = null;
+                            RegistryKey reg_key_64 = null;
                             try
                             {
                                 // A failure to open the 64-bit view is swallowed. The native view
                                 // is still processed.
-                                newguts_64 = Registry.LocalMachine.OpenSubKey(subkey_x64, true);
+                                reg_key_64 = Registry.LocalMachine.OpenSubKey(subkey_x64, true);
                             }
                             catch
                             {
                             }
 
                             // opens HKLM\ that holds all registry entries that an verison has installed by Add/Remove ("uninstall")
-                            newguts = Registry.LocalMachine.OpenSubKey(subkey_x86, true);
+                            reg_key = Registry.LocalMachine.OpenSubKey(subkey_x86, true);
 
-                            if (newguts != null)
+                            if (reg_key != null)
                             {
-                                string[] subKeys = newguts.GetSubKeyNames();
+                                string[] subKeys = reg_key.GetSubKeyNames();
                                 bool revu_found = false;
                                 bool installshield_found = false;
                                 bool installshield_found_64 = false;
@@ -785,9 +785,9 @@ namespace TorneTor
                                         installshield_found = true;
                                 }
 
-                                if (newguts_64 != null)
+                                if (reg_key_64 != null)
                                 {
-                                    string[] subKeys_64 = newguts_64.GetSubKeyNames();
+                                    string[] subKeys_64 = reg_key_64.GetSubKeyNames();
                                     foreach (string s in subKeys_64)
                                     {
                                         if (s == installshield_guid)
@@ -802,7 +802,7 @@ namespace TorneTor
                                     {
                                         // Throws if the subkey has children or access is denied.
                                         // The error is swallowed, and the entry stays.
-                                        newguts.DeleteSubKey(installshield_guid);
+                                        reg_key.DeleteSubKey(installshield_guid);
                                     }
                                     catch
                                     {
@@ -815,7 +815,7 @@ namespace TorneTor
                                 {
                                     try
                                     {
-                                        newguts_64.DeleteSubKey(installshield_guid);
+                                        reg_key_64.DeleteSubKey(installshield_guid);
                                     }
                                     catch
                                     {
@@ -825,9 +825,9 @@ namespace TorneTor
 
                                 // Both keys are reopened for every product code in the loop, so
                                 // they are closed here every time.
-                                newguts.Close();
-                                if (newguts_64 != null)
-                                    newguts_64.Close();
+                                reg_key.Close();
+                                if (reg_key_64 != null)
+                                    reg_key_64.Close();
                             }
                         }
                     }
@@ -841,20 +841,20 @@ namespace TorneTor
                     if (version_found)
                     {
                         var version_key_path = "Software\\Mirilix Software\\Pushbutton PDF";
-                        newguts = Registry.LocalMachine.OpenSubKey(version_key_path, true);
-                        if (newguts != null)
+                        reg_key = Registry.LocalMachine.OpenSubKey(version_key_path, true);
+                        if (reg_key != null)
                         {
                             // The product's uninstall is expected to remove the Version value. If
                             // it still holds text, the blanket sweep did not remove the installed
                             // product, and the exit code is set to -2.
-                            revu_version = (string)newguts.GetValue("Version");
+                            revu_version = (string)reg_key.GetValue("Version");
 
                             if (!string.IsNullOrEmpty(revu_version))
                             {
                                 exitCode = -2;
                             }
 
-                            newguts.Close();
+                            reg_key.Close();
                         }
                     }
                 }
