@@ -210,10 +210,10 @@ namespace TorneTor
                     reg_key.Close();
                 }
 
-                string version_shport = "Software\\Mirilix Software\\Pushbutton PDF";
+                string version_key_path = "Software\\Mirilix Software\\Pushbutton PDF";
                 // Opened writable so Upgrade_Flag2 can be set. Without write access to HKLM this
                 // throws, and the run ends with exit code -1.
-                reg_key = Registry.LocalMachine.OpenSubKey(version_shport, true);
+                reg_key = Registry.LocalMachine.OpenSubKey(version_key_path, true);
                 if (reg_key != null)
                 {
                     // A missing value leaves revu_version null. A non-string value throws on the
@@ -840,7 +840,6 @@ namespace TorneTor
                     // after its uninstall.
                     if (version_found)
                     {
-                        var version_key_path = "Software\\Mirilix Software\\Pushbutton PDF";
                         reg_key = Registry.LocalMachine.OpenSubKey(version_key_path, true);
                         if (reg_key != null)
                         {
