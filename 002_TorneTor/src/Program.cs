@@ -30,12 +30,12 @@ namespace TorneTor
         private const string UPDATER_ERROR_TITLE = "Mirilix Updater Error";
 
         // x86 Version Guids
-        public const string GUID_X86_220 = "{AD6F40D1-932B-4693-ACDA-F1B3C60715E7}";
         /// <summary>
         /// Each product code is the folder name under Windows\Installer and the subkey name under
         /// the Uninstall keys. A constant only takes part in cleanup once it is added in one of the
         /// version switches in Main.
         /// </summary>
+        public const string GUID_X86_220 = "{AD6F40D1-932B-4693-ACDA-F1B3C60715E7}";
         public const string GUID_X86_221 = "{48A0C629-86C4-49F5-8FAA-C40B5D86BA47}";
         public const string GUID_X86_225 = "{B4819741-0E19-4E98-855F-A1714841616F}";
         public const string GUID_X86_226 = "{7F75B265-19A0-4627-9C95-20D82A1A1C8B}";
@@ -116,11 +116,11 @@ namespace TorneTor
         public const string GUID_X86_1000_READER_LOC = "{BB26772C-513C-4CF1-9ED2-11FA23D31FDD}";
 
         // x64 Version Guids
-        public const string GUID_X64_550 = "{7C640B9F-12B1-4F86-B4FB-99E340F30598}";
         /// <summary>
         /// The 64-bit codes start at 5.5.0. A 64-bit Version64 older than that falls to the default
         /// branch of the x64 switch.
         /// </summary>
+        public const string GUID_X64_550 = "{7C640B9F-12B1-4F86-B4FB-99E340F30598}";
         public const string GUID_X64_551 = "{BDC9B5F7-7681-4185-899E-8AA03981CB21}";
         public const string GUID_X64_552 = "{FCBDF94A-44F2-4C71-B305-6FE1DE4A2CF2}";
         public const string GUID_X64_553 = "{48C75F13-E10A-40C8-BD0A-451BC2AAD699}";
